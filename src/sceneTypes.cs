@@ -1,0 +1,4 @@
+public enum sceneTypes
+{
+	opening, intro, rankingBoard, selectCat, play, score, setting
+}

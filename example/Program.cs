@@ -79,14 +79,19 @@ public static class Program
 		{
 			string[] w = line.Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
 			if(w.Length == 0) continue;
-			switch(w[0])
+			// As the player does, an error is logged and the game goes on.
+			try
 			{
-				case "wait": Player.Run(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
-				case "key": Input.keysUp.Add(Enum.Parse<KeyCode>(w[1])); Player.Frame(); break;
-				case "send": send(w); Player.Frame(); break;
-				case "show": show(); break;
-				default: Console.WriteLine("unknown command: " + line); break;
+				switch(w[0])
+				{
+					case "wait": Player.Run(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
+					case "key": Input.keysUp.Add(Enum.Parse<KeyCode>(w[1])); Player.Frame(); break;
+					case "send": send(w); Player.Frame(); break;
+					case "show": show(); break;
+					default: Console.WriteLine("unknown command: " + line); break;
+				}
 			}
+			catch(Exception e) { Console.WriteLine(e.GetBaseException().Message); }
 		}
 	}
 }

@@ -172,15 +172,16 @@ namespace UnityEngine
 			Application.persistentDataPath = dataPath;
 		}
 
-		static void Call(string method)
+		static void Call(string method, bool activeOnly = false)
 		{
 			foreach(GameObject g in GameObject.all.ToArray())
-				foreach(Component c in g.components.ToArray())
-				{
-					MethodInfo m = c.GetType().GetMethod(method, Type.EmptyTypes);
-					object r = m?.Invoke(c, null);
-					if(r is IEnumerator e) StartCoroutine(e);
-				}
+				if(!activeOnly || g.activeInHierarchy)
+					foreach(Component c in g.components.ToArray())
+					{
+						MethodInfo m = c.GetType().GetMethod(method, Type.EmptyTypes);
+						object r = m?.Invoke(c, null);
+						if(r is IEnumerator e) StartCoroutine(e);
+					}
 		}
 
 		public static void StartScene() { Call("Awake"); Call("Main"); Call("Start"); }
@@ -194,10 +195,7 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Time.frameCount++;
-			foreach(GameObject g in GameObject.all.ToArray())
-				if(g.activeInHierarchy)
-					foreach(Component c in g.components.ToArray())
-						c.GetType().GetMethod("Update", Type.EmptyTypes)?.Invoke(c, null);
+			Call("Update", true);
 			Input.keysUp.Clear();
 			foreach(var co in coroutines.ToArray())
 			{

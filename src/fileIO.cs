@@ -33,31 +33,37 @@ public class fileIO : MonoBehaviour
 		if(!writingPlayerFile)
 		{
 			writingPlayerFile = true;
-			string path = null;
-			if(!bak) path = pathPlayerData; else path = pathPlayerDataBak;
+			try
+			{
+				string path = null;
+				if(!bak) path = pathPlayerData; else path = pathPlayerDataBak;
 			
-			FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write);
-			StreamWriter sw = new StreamWriter(fs);
+				FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write);
+				StreamWriter sw = new StreamWriter(fs);
 			
-			// 0 : 파일버전.
+				// 0 : 파일버전.
 
-			int key = Mathf.RoundToInt(1 + UnityEngine.Random.value * 50);
-			sw.WriteLine("1");
-			sw.WriteLine(key.ToString());
-			Debug.Log("(key:" + key.ToString() + ")");
+				int key = Mathf.RoundToInt(1 + UnityEngine.Random.value * 50);
+				sw.WriteLine("1");
+				sw.WriteLine(key.ToString());
+				Debug.Log("(key:" + key.ToString() + ")");
 			
-			// 1 : 시간.
-			sw.WriteLine(DateTime.Now.ToString("yyyyMMddHHmmss"));
+				// 1 : 시간.
+				sw.WriteLine(DateTime.Now.ToString("yyyyMMddHHmmss"));
 			
-			// 2~4 : 값.
-			sw.WriteLine(inputStr(ud.score, key));
-			sw.WriteLine(inputStr(ud.coin, key));
-			sw.WriteLine(inputStr(ud.selectCat, key));
+				// 2~4 : 값.
+				sw.WriteLine(inputStr(ud.score, key));
+				sw.WriteLine(inputStr(ud.coin, key));
+				sw.WriteLine(inputStr(ud.selectCat, key));
 			
-			sw.Close();
-			fs.Close();
-			gameMgr.debugTm.text += "\n" + path + "\n경로에 저장 성공.(key:" + key.ToString() + ")";
-			writingPlayerFile = false;
+				sw.Close();
+				fs.Close();
+				gameMgr.debugTm.text += "\n" + path + "\n경로에 저장 성공.(key:" + key.ToString() + ")";
+			}
+			finally
+			{
+				writingPlayerFile = false;
+			}
 		}
 		// A main-file write always goes on to write the backup as well, and the backup call passes
 		// true so this recursion stops after one level.
@@ -69,32 +75,38 @@ public class fileIO : MonoBehaviour
 		if(!writingItemFile)
 		{
 			writingItemFile = true;
-			string path = null;
-			if(!bak) path = pathItemData; else path = pathItemDataBak;
+			try
+			{
+				string path = null;
+				if(!bak) path = pathItemData; else path = pathItemDataBak;
 			
-			FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write);
-			StreamWriter sw = new StreamWriter(fs);
+				FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write);
+				StreamWriter sw = new StreamWriter(fs);
 			
-			// 0 : 파일버전.
+				// 0 : 파일버전.
 			
-			int key = Mathf.RoundToInt(1 + UnityEngine.Random.value * 50);
-			sw.WriteLine("1");
-			sw.WriteLine(key.ToString());
-			Debug.Log("(key:" + key.ToString() + ")");
+				int key = Mathf.RoundToInt(1 + UnityEngine.Random.value * 50);
+				sw.WriteLine("1");
+				sw.WriteLine(key.ToString());
+				Debug.Log("(key:" + key.ToString() + ")");
 			
-			// 1 : 시간.
-			sw.WriteLine(DateTime.Now.ToString("yyyyMMddHHmmss"));
+				// 1 : 시간.
+				sw.WriteLine(DateTime.Now.ToString("yyyyMMddHHmmss"));
 			
-			// 2~ : 값.
-			int i;
-			for(i=0 ; i < ud.item.Length ; i++)
-				if(ud.item[i]) sw.WriteLine(inputStr((i+1)*8, key)); 
-				else sw.WriteLine(inputStr(0, key));
+				// 2~ : 값.
+				int i;
+				for(i=0 ; i < ud.item.Length ; i++)
+					if(ud.item[i]) sw.WriteLine(inputStr((i+1)*8, key)); 
+					else sw.WriteLine(inputStr(0, key));
 			
-			sw.Close();
-			fs.Close();
-			gameMgr.debugTm.text += "\n" + path + "\n경로에 저장 성공.";
-			writingItemFile = false;
+				sw.Close();
+				fs.Close();
+				gameMgr.debugTm.text += "\n" + path + "\n경로에 저장 성공.";
+			}
+			finally
+			{
+				writingItemFile = false;
+			}
 		}
 		if(!bak) writeItemFile(true);
 	}
@@ -104,18 +116,24 @@ public class fileIO : MonoBehaviour
 		if(!writingSettingFile)
 		{
 			writingSettingFile = true;
-			string path = null;
-			if(!bak) path = pathSettingData; else path = pathSettingDataBak;
+			try
+			{
+				string path = null;
+				if(!bak) path = pathSettingData; else path = pathSettingDataBak;
 			
-			FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write);
-			StreamWriter sw = new StreamWriter(fs);
-			sw.WriteLine(ud.lang.ToString());
-			sw.WriteLine(ud.sound.ToString());
-			sw.WriteLine(ud.bgm.ToString());
-			sw.Close();
-			fs.Close();
-			gameMgr.debugTm.text += "\n" + path + "\n경로에 저장 성공.";
-			writingSettingFile = false;
+				FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write);
+				StreamWriter sw = new StreamWriter(fs);
+				sw.WriteLine(ud.lang.ToString());
+				sw.WriteLine(ud.sound.ToString());
+				sw.WriteLine(ud.bgm.ToString());
+				sw.Close();
+				fs.Close();
+				gameMgr.debugTm.text += "\n" + path + "\n경로에 저장 성공.";
+			}
+			finally
+			{
+				writingSettingFile = false;
+			}
 		}
 		if(!bak) writeSettingFile(true);
 	}
@@ -148,15 +166,29 @@ public class fileIO : MonoBehaviour
 			{
 				//읽기
 				fileFormatPlayer ff = new fileFormatPlayer();
-				ff.ver = int.Parse(sr.ReadLine());
-				ff.key = int.Parse(sr.ReadLine());
-				ff.time = sr.ReadLine();
-				ff.scoreS = sr.ReadLine();
-				ff.score = outputStr(ff.scoreS, ff.key);
-				ff.coinS = sr.ReadLine();
-				ff.coin = outputStr(ff.coinS, ff.key);
-				ff.selectCatS = sr.ReadLine();
-				ff.selectCat = outputStr(ff.selectCatS, ff.key);
+				try
+				{
+					ff.ver = int.Parse(sr.ReadLine());
+					ff.key = int.Parse(sr.ReadLine());
+					ff.time = sr.ReadLine();
+					ff.scoreS = sr.ReadLine();
+					ff.score = outputStr(ff.scoreS, ff.key);
+					ff.coinS = sr.ReadLine();
+					ff.coin = outputStr(ff.coinS, ff.key);
+					ff.selectCatS = sr.ReadLine();
+					ff.selectCat = outputStr(ff.selectCatS, ff.key);
+				}
+				catch(Exception)
+				{
+					sr.Close();
+					fs.Close();
+					if(!bak)
+					{
+						gameMgr.debugTm.text += "\n파일깨짐. 백업파일 불러오기 시도.";
+						readPlayerFile(true);
+					}
+					return;
+				}
 
 				gameMgr.debugTm.text += "\n버전 : " + ff.ver.ToString();
 				gameMgr.debugTm.text += "  키값 : " + ff.key.ToString();
@@ -213,24 +245,38 @@ public class fileIO : MonoBehaviour
 			{
 				//읽기
 				fileFormatItem ff = new fileFormatItem();
-				ff.ver = int.Parse(sr.ReadLine());
-				ff.key = int.Parse(sr.ReadLine());
-				ff.time = sr.ReadLine();
-				ff.itemS = new string[ud.item.Length];
-				ff.item = new int[ud.item.Length];
-				
-				gameMgr.debugTm.text += "\n버전 : " + ff.ver.ToString();
-				gameMgr.debugTm.text += "  키값 : " + ff.key.ToString();
-				gameMgr.debugTm.text += "  저장시간 : " + ff.time;
-				
-				for(int i = 0 ; i < ud.item.Length ; i++)
+				try
 				{
-					if(!sr.EndOfStream)
+					ff.ver = int.Parse(sr.ReadLine());
+					ff.key = int.Parse(sr.ReadLine());
+					ff.time = sr.ReadLine();
+					ff.itemS = new string[ud.item.Length];
+					ff.item = new int[ud.item.Length];
+				
+					gameMgr.debugTm.text += "\n버전 : " + ff.ver.ToString();
+					gameMgr.debugTm.text += "  키값 : " + ff.key.ToString();
+					gameMgr.debugTm.text += "  저장시간 : " + ff.time;
+				
+					for(int i = 0 ; i < ud.item.Length ; i++)
 					{
-						ff.itemS[i] = sr.ReadLine();
-						ff.item[i] = outputStr(ff.itemS[i], ff.key);
-						if(ff.item[i] == (i + 1) * 8) ud.item[i] = true; else ud.item[i] = false;
+						if(!sr.EndOfStream)
+						{
+							ff.itemS[i] = sr.ReadLine();
+							ff.item[i] = outputStr(ff.itemS[i], ff.key);
+							if(ff.item[i] == (i + 1) * 8) ud.item[i] = true; else ud.item[i] = false;
+						}
 					}
+				}
+				catch(Exception)
+				{
+					sr.Close();
+					fs.Close();
+					if(!bak)
+					{
+						gameMgr.debugTm.text += "\n파일깨짐. 백업파일 불러오기 시도.";
+						readItemFile(true);
+					}
+					return;
 				}
 				sr.Close();
 				fs.Close();
@@ -269,9 +315,23 @@ public class fileIO : MonoBehaviour
 			else
 			{
 				//읽기
-				ud.lang = int.Parse(sr.ReadLine()); //언어
-				ud.sound = int.Parse(sr.ReadLine()); //음량
-				ud.bgm = int.Parse(sr.ReadLine()); //음량
+				try
+				{
+					ud.lang = int.Parse(sr.ReadLine()); //언어
+					ud.sound = int.Parse(sr.ReadLine()); //음량
+					ud.bgm = int.Parse(sr.ReadLine()); //음량
+				}
+				catch(Exception)
+				{
+					sr.Close();
+					fs.Close();
+					if(!bak)
+					{
+						gameMgr.debugTm.text += "\n파일깨짐. 백업파일 불러오기 시도.";
+						readSettingFile(true);
+					}
+					return;
+				}
 				gameObject.SendMessage("setLang", ud.lang);
 				gameObject.SendMessage("setSoundVol", ud.sound);
 				gameObject.SendMessage("setBgmVol", ud.bgm);

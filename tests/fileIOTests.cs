@@ -50,6 +50,21 @@ public class fileIOTests
 		ud.score = 0;
 		io.readPlayerFile(false);
 		Assert.Equal(1234, ud.score);
+
+		// So does a cut-off one.
+		File.WriteAllLines(io.pathPlayerData, new[] { "1", "7" });
+		ud.score = 0;
+		io.readPlayerFile(false);
+		Assert.Equal(1234, ud.score);
+
+		// A failed write leaves later saves on.
+		string bak = io.pathPlayerDataBak;
+		io.pathPlayerDataBak = null;
+		Assert.ThrowsAny<ArgumentException>(() => io.writePlayerFile(false));
+		io.pathPlayerDataBak = bak;
+		ud.score = 77;
+		io.writePlayerFile(false);
+		Assert.Equal(io.inputStr(77, int.Parse(File.ReadAllLines(io.pathPlayerData)[1])), File.ReadAllLines(io.pathPlayerData)[3]);
 	}
 
 	[Fact]
@@ -76,6 +91,13 @@ public class fileIOTests
 		io.readItemFile(false);
 		Assert.Equal(new[] { 0, 3 }, Array.FindAll(new[] { 0, 1, 2, 3, 4 }, i => ud.item[i]));
 		Assert.True(File.Exists(io.pathItemDataBak));
+
+		// A blank line: the backup is read instead.
+		lines[5] = "";
+		File.WriteAllLines(io.pathItemData, lines);
+		ud.item[0] = ud.item[3] = false;
+		io.readItemFile(false);
+		Assert.Equal(new[] { 0, 3 }, Array.FindAll(new[] { 0, 1, 2, 3, 4 }, i => ud.item[i]));
 	}
 
 	[Fact]
@@ -95,6 +117,12 @@ public class fileIOTests
 		io.writeSettingFile(false);
 		Assert.Equal(new[] { "0", "1", "0" }, File.ReadAllLines(io.pathSettingData));
 		Assert.Equal(new[] { "0", "1", "0" }, File.ReadAllLines(io.pathSettingDataBak));
+
+		// A non-numeric line: the backup is read.
+		File.WriteAllText(io.pathSettingData, "x");
+		ud.lang = 1; ud.sound = 0; ud.bgm = 1;
+		io.readSettingFile(false);
+		Assert.Equal((0, 1, 0), (ud.lang, ud.sound, ud.bgm));
 	}
 
 	[Fact]

@@ -208,7 +208,7 @@ public class gameManager : MonoBehaviour
 	
 	public virtual void Start()
 	{
-		debugTm.text += "\n\nApplication.version : " + Application.version.ToString();
+		debugTm.text += "\n\nApplication.version : " + Application.version;
 		// Starting with prevScene as play means the first Update always differs from the initial
 		// scene and fires its event.
 		prevScene = sceneTypes.play;
